@@ -221,7 +221,7 @@ namespace VisualValoLamdaSej
                     // still ends normally.
                     try
                     {
-                        System.Diagnostics.Process.Start(this.OutputFolderResult.Text + @"\treatmentResults.txt");
+                        OuvrirAvecApplicationAssociee(this.OutputFolderResult.Text + @"\treatmentResults.txt");
                     }
                     catch (System.ComponentModel.Win32Exception)
                     { ;}
@@ -276,7 +276,7 @@ namespace VisualValoLamdaSej
             {
                 if (File.Exists(Application.StartupPath + @"\ePMSILamda_Guide Utilisateur.pdf"))
                 {
-                    System.Diagnostics.Process.Start(Application.StartupPath + @"\ePMSILamda_Guide Utilisateur.pdf");
+                    OuvrirAvecApplicationAssociee(Application.StartupPath + @"\ePMSILamda_Guide Utilisateur.pdf");
                 }
             }
             catch
@@ -379,6 +379,18 @@ namespace VisualValoLamdaSej
             }
         }
 
+
+        /// <summary>
+        /// Ouvre un fichier ou un dossier avec l'application associée. Le Mono de Debian (6.8)
+        /// n'ouvre par Process.Start que les exécutables : hors Windows, xdg-open s'en charge.
+        /// </summary>
+        private static void OuvrirAvecApplicationAssociee(string chemin)
+        {
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+                System.Diagnostics.Process.Start("xdg-open", "\"" + Path.GetFullPath(chemin) + "\"");
+            else
+                System.Diagnostics.Process.Start(chemin);
+        }
 
         /// <summary>
         /// Renvoie le titre de la fenêtre
@@ -723,7 +735,7 @@ namespace VisualValoLamdaSej
             {
                 if (this.OutputFolderResult.Text != string.Empty)
                 {
-                    System.Diagnostics.Process.Start(this.OutputFolderResult.Text);
+                    OuvrirAvecApplicationAssociee(this.OutputFolderResult.Text);
                 }
                 else
                 {
