@@ -592,7 +592,7 @@ namespace VisualValoLamdaSej
 
 
                 string strUrlValorisation = string.Format(
-                    "https://valorisation.example/telechargement?An={0}&Mois={1}&Etab={2}"
+                    Properties.Settings.Default.UrlValorisation
                     , strAnnee
                     , strMois
                     , strIpe

@@ -62,4 +62,47 @@ namespace VisualValoLamdaSej.Tests
             Assert.Null(Library.CreateProxy(true, "proxy.local", 3128, false, "util", "secret").Credentials);
         }
     }
+
+    [Collection("serveurs")]
+    public class PlateformeEpmsiTests
+    {
+        private readonly ServeursFactices m_Serveurs;
+
+        public PlateformeEpmsiTests(ServeursFactices serveurs)
+        {
+            m_Serveurs = serveurs;
+        }
+
+        static GetInfoPMSI Demande(string finess)
+        {
+            ParamInfoPMSI param = new ParamInfoPMSI();
+            param.Finess = finess;
+            param.Annee = 2014;
+            param.Periode = 5;
+            return new GetInfoPMSI(param);
+        }
+
+        [Fact]
+        public void GetInfoPMSI_RenvoieLaSignatureDuDepotValideOuRien()
+        {
+            File.WriteAllText(Path.Combine(m_Serveurs.Donnees, "epmsi", "111111111.2014.5.zip"), "depot");
+            Assert.Equal("6f13b876f224fb5d11c729c36a871540", Demande("111111111").SignatureArchive);
+            Assert.Equal("", Demande("222222222").SignatureArchive);
+        }
+
+        [Fact]
+        public void GetInfoPMSI_PasseParLeProxyDeLaConfiguration()
+        {
+            File.WriteAllText(Path.Combine(m_Serveurs.Donnees, "epmsi", "333333333.2014.5.zip"), "depot");
+            try
+            {
+                Outils.EcrireConfiguration(true, m_Serveurs.Port, "http://plateforme.epmsi.invalid/epmsi");
+                Assert.Equal("6f13b876f224fb5d11c729c36a871540", Demande("333333333").SignatureArchive);
+            }
+            finally
+            {
+                Outils.EcrireConfiguration(false, 0, "http://127.0.0.1:" + m_Serveurs.Port + "/epmsi");
+            }
+        }
+    }
 }

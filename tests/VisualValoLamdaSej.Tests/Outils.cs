@@ -81,4 +81,45 @@ namespace VisualValoLamdaSej.Tests
                 proxy.ToString().ToLower(), portProxy, adresse));
         }
     }
+
+    /// <summary>Le stand-in des deux serveurs (stubs/serveurs.py), sur un port libre, et la configuration qui le désigne.</summary>
+    public sealed class ServeursFactices : IDisposable
+    {
+        public readonly string Donnees = Outils.NouveauDossier();
+        public readonly int Port;
+        private readonly Process m_Process;
+
+        public ServeursFactices()
+        {
+            Directory.CreateDirectory(Path.Combine(Donnees, "epmsi"));
+            Directory.CreateDirectory(Path.Combine(Donnees, "valorisation"));
+            TcpListener ecoute = new TcpListener(IPAddress.Loopback, 0);
+            ecoute.Start();
+            Port = ((IPEndPoint)ecoute.LocalEndpoint).Port;
+            ecoute.Stop();
+
+            string racine = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(racine, "stubs", "serveurs.py")))
+                racine = Path.GetDirectoryName(racine.TrimEnd('/'));
+            m_Process = Process.Start(new ProcessStartInfo("python3", string.Format("\"{0}\" {1} \"{2}\"", Path.Combine(racine, "stubs", "serveurs.py"), Port, Donnees)) { UseShellExecute = false });
+            for (int essai = 0; ; essai++)
+            {
+                try { using (new TcpClient("127.0.0.1", Port)) break; }
+                catch (SocketException) { if (essai > 100) throw; Thread.Sleep(100); }
+            }
+
+            Outils.EcrireConfiguration(false, 0, "http://127.0.0.1:" + Port + "/epmsi");
+            Outils.Reglages(false)["UrlValorisation"] = "http://127.0.0.1:" + Port + "/telechargement?An={0}&Mois={1}&Etab={2}";
+        }
+
+        public void Dispose()
+        {
+            m_Process.Kill();
+        }
+    }
+
+    [CollectionDefinition("serveurs")]
+    public class CollectionServeurs : ICollectionFixture<ServeursFactices>
+    {
+    }
 }
