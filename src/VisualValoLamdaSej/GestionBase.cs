@@ -17,7 +17,8 @@ namespace VisualValoLamdaSej
         }
 
         /// <summary>
-        /// Checks that the newly configured database can be written. It empties TRAnomalieVisual,
+        /// Creates the tables that are missing, then checks that the newly configured database can
+        /// be written. It empties TRAnomalieVisual,
         /// makes sure IRGNIP is unique, writes and commits a test row, then empties the table
         /// again. Any failure is shown to the user and reported as false rather than thrown, so
         /// callers must test the return value.
@@ -39,6 +40,13 @@ namespace VisualValoLamdaSej
 
                 l_sqlCommand = l_sqlConnection.CreateCommand();
 
+                //Création des tables manquantes
+                l_sqlCommand.CommandText = "CREATE TABLE IF NOT EXISTS TRAnomalieVisual (IRGNIP INTEGER, REFERENCE TEXT, NIP TEXT, DATEENTREE TEXT, DATESORTIE TEXT, STA TEXT);" +
+                                           "CREATE TABLE IF NOT EXISTS TRA (IRGNIP INTEGER, REFERENCE TEXT, DTDEB TEXT, DTENTRE TEXT, DTSORTIE TEXT);" +
+                                           "CREATE TABLE IF NOT EXISTS STA (IRGNIP INTEGER, STA TEXT);" +
+                                           "CREATE TABLE IF NOT EXISTS VALO (IRGNIP INTEGER, NUM_REG INTEGER, EPMSIP TEXT);";
+                l_sqlCommand.ExecuteNonQuery();
+
                 l_sqlCommand.CommandText = "DELETE FROM " + nomTable;
                 l_sqlCommand.ExecuteNonQuery();
 
@@ -52,7 +60,7 @@ namespace VisualValoLamdaSej
                 {
                     using (SQLiteCommand command = l_sqlConnection.CreateCommand())
                     {
-                        SQLiteParameter paramIRGNIP = new SQLiteParameter();
+                        SQLiteParameter paramIRGNIP = new SQLiteParameter("@IRGNIP");
 
                         command.CommandText = "INSERT OR REPLACE INTO " + nomTable + " (IRGNIP) VALUES (@IRGNIP)";
 
@@ -127,11 +135,11 @@ namespace VisualValoLamdaSej
                         string strLine = string.Empty;
 
 
-                        SQLiteParameter paramIRGNIP = new SQLiteParameter();
-                        SQLiteParameter paramREFERENCE = new SQLiteParameter();
-                        SQLiteParameter paramDTDEB = new SQLiteParameter();
-                        SQLiteParameter paramDTENTRE = new SQLiteParameter();
-                        SQLiteParameter paramDTSORTIE = new SQLiteParameter();
+                        SQLiteParameter paramIRGNIP = new SQLiteParameter("@IRGNIP");
+                        SQLiteParameter paramREFERENCE = new SQLiteParameter("@REFERENCE");
+                        SQLiteParameter paramDTDEB = new SQLiteParameter("@DTDEB");
+                        SQLiteParameter paramDTENTRE = new SQLiteParameter("@DTENTRE");
+                        SQLiteParameter paramDTSORTIE = new SQLiteParameter("@DTSORTIE");
 
                         //MAJ de la base de données
                         command.CommandText = "INSERT OR REPLACE INTO " + nomTable + " (IRGNIP, REFERENCE, DTDEB, DTENTRE, DTSORTIE) " + 
@@ -227,8 +235,8 @@ namespace VisualValoLamdaSej
                         string strLine = string.Empty;
                         char[] delimiterChars = ";".ToCharArray();
 
-                        SQLiteParameter paramIRGNIP = new SQLiteParameter();
-                        SQLiteParameter paramSTA = new SQLiteParameter();
+                        SQLiteParameter paramIRGNIP = new SQLiteParameter("@IRGNIP");
+                        SQLiteParameter paramSTA = new SQLiteParameter("@STA");
 
                         //MAJ de la base de données
                         command.CommandText = "INSERT OR REPLACE INTO " + nomTable + " (IRGNIP, STA) " +
@@ -351,9 +359,9 @@ namespace VisualValoLamdaSej
                         //Ajout d'une double extraction pour les RSSs ayant un numreg à 0
                         char[] delimiterChars = ";".ToCharArray();
 
-                        SQLiteParameter paramIRGNIP = new SQLiteParameter();
-                        SQLiteParameter paramNUMREG = new SQLiteParameter();
-                        SQLiteParameter paramEPMSIP = new SQLiteParameter();
+                        SQLiteParameter paramIRGNIP = new SQLiteParameter("@IRGNIP");
+                        SQLiteParameter paramNUMREG = new SQLiteParameter("@NUM_REG");
+                        SQLiteParameter paramEPMSIP = new SQLiteParameter("@EPMSIP");
 
                         //MAJ de la base de données - on ne met à jour que les RSS valorisables
                         command.CommandText = "INSERT INTO " + nomTable + " (IRGNIP, NUM_REG, EPMSIP) " +
@@ -447,12 +455,19 @@ namespace VisualValoLamdaSej
             }
         }
 
+        // Remplissage de la table EPMSI : une ligne par ligne de VALO, complétée par le séjour (TRA)
+        // et le statut (STA) de même IRGNIP
+        private const string REMPLISSAGE_EPMSI = "INSERT INTO {0} (IRGNIP, REFERENCE, NIP, DATEENTREE, DATESORTIE, STA) " +
+                                                 "SELECT VALO.IRGNIP, TRA.REFERENCE, TRA.DTDEB, TRA.DTENTRE, TRA.DTSORTIE, STA.STA FROM VALO " +
+                                                 "LEFT JOIN TRA ON TRA.IRGNIP = VALO.IRGNIP LEFT JOIN STA ON STA.IRGNIP = VALO.IRGNIP";
+
         //Create le fichier EPMSI local
         //par défaut : nomTable = "TRAnomalieVisual"
         public static void CREATE_EPMSI_LOCAL(string nomTable)
         {
-            // Keeps only rows whose normalised STA equals '060'. STA is trimmed and its spaces
-            // removed first so that padded values still match.
+            // Fills the table from VALO, TRA and STA, then keeps only rows whose normalised STA
+            // equals '060'. STA is trimmed and its spaces removed first so that padded values
+            // still match.
             SQLiteConnection l_sqlConnection = null;
             SQLiteCommand l_sqlCommand = null;
             StreamReader l_streamReader = null;
@@ -467,6 +482,10 @@ namespace VisualValoLamdaSej
 
                 //Script de requête
                 l_sqlCommand.CommandText = "DELETE FROM " + nomTable;
+
+                l_sqlCommand.ExecuteNonQuery();
+
+                l_sqlCommand.CommandText = string.Format(REMPLISSAGE_EPMSI, nomTable);
 
                 l_sqlCommand.ExecuteNonQuery();
 
@@ -507,8 +526,8 @@ namespace VisualValoLamdaSej
         //par défaut : nomTable = "TRAnomalieVisual"
         public static void CREATE_EPMSI_PMSI(string nomTable)
         {
-            // Same normalisation of STA as CREATE_EPMSI_LOCAL, but with no filter applied
-            // afterwards.
+            // Same filling and normalisation of STA as CREATE_EPMSI_LOCAL, but with no filter
+            // applied afterwards.
             SQLiteConnection l_sqlConnection = null;
             SQLiteCommand l_sqlCommand = null;
             StreamReader l_streamReader = null;
@@ -523,6 +542,10 @@ namespace VisualValoLamdaSej
 
                 //Script de requête
                 l_sqlCommand.CommandText = "DELETE FROM " + nomTable;
+
+                l_sqlCommand.ExecuteNonQuery();
+
+                l_sqlCommand.CommandText = string.Format(REMPLISSAGE_EPMSI, nomTable);
 
                 l_sqlCommand.ExecuteNonQuery();
 
@@ -600,6 +623,8 @@ namespace VisualValoLamdaSej
                                            ") = 'RSSU'";
 
                 l_sqlCommand.ExecuteNonQuery();
+
+                l_sqlCommand.CommandText = "SELECT * FROM TRAnomalieVisual ORDER BY IRGNIP";
 
                 l_sqlReader = l_sqlCommand.ExecuteReader();
 

@@ -63,6 +63,7 @@ namespace VisualValoLamdaSej
             Moteur.FicFINESS = repTravail + "\\etablissements.sqlite";
             Moteur.FicRSSSuppr = repTravail + @"\RSSSuppr.txt";
             Moteur.boolPbFINESS = false;
+            Directory.CreateDirectory(repTravail);
             // The bundled establishment database is copied into the work folder and the
             // establishment number is recalculated from it; the flag it sets makes
             // GenerationResultat use Moteur.IPE instead of the typed number.
@@ -143,15 +144,9 @@ namespace VisualValoLamdaSej
                 // The year is always the first four characters of the selected period text, for
                 // example "2014" from "2014 / Mar".
                 string strAnnee = this.periodeListBox.Text.Substring(0, 4);
-                string strMois = null;
-                if (this.periodeListBox.Text.Length == 9)
-                {
-                    strMois = this.periodeListBox.Text.Substring(8, 1);
-                }
-                else
-                {
-                    strMois = this.periodeListBox.Text.Substring(8, 2);
-                }
+                // The month is the rank of its three-letter name, which starts at character 7, for
+                // example 3 from "2014 / Mar" and 12 from "2014 / Déc(2013)".
+                string strMois = (Array.IndexOf(new string[] { "Jan", "Fév", "Mar", "Avr", "Mai", "Jui", "Jul", "Aou", "Sep", "Oct", "Nov", "Déc" }, this.periodeListBox.Text.Substring(7, 3)) + 1).ToString();
 
                 // The work folder is passed twice: as itself for imports and downloads, and as its
                 // "temp\" subfolder, which holds the SQLite database.
@@ -630,22 +625,21 @@ namespace VisualValoLamdaSej
                 //import des données
                 GestionBase.Import_VALO(
                     strDecompressionDetail
-                    , "0");
+                    , "VALO");
 
 
                 //création des tables utiles
                 GestionBase.CREATE_EPMSI_LOCAL(
-                    "0");
+                    "TRAnomalieVisual");
                 GestionBase.CREATE_EPMSI_PMSI(
-                    "0");
+                    "TRAnomalieVisual");
 
-                // The XML path is the destination text followed directly by "EPMS_", so the
-                // destination must end with a separator to land inside that folder.
+                // The XML file is written inside the destination folder, as the log is.
                 GestionBase.CreateResultFile(
                     strIpe
                     , strDecompressionDetail
                     , string.Format(
-                        @"{0}EPMS_{1}.XML"
+                        @"{0}\EPMS_{1}.XML"
                         , strRepDest
                         , periode));
 

@@ -44,10 +44,9 @@ namespace Quatevia.Pmsi.Lamda.Donnees
       // RepTravail is joined to the file name as is, so it must end with a separator; "C:\\data\\"
       // gives "C:\\data\\visu.s3db".
       paramSQLite.baseSQLite = paramSQLite.RepTravail + "" + "visu.s3db";
-      // Both connection strings are the file path plus a fixed suffix text; the suffix is not
-      // evaluated here.
-      paramSQLite.connectionSQLite = paramSQLite.baseSQLite + "\" & GetKeyString(\"PasswordBase\"));";
-      paramSQLite.connectionSQLiteNew = paramSQLite.baseSQLite + "\" & (\"PasswordBase\"));";
+      // Both connection strings name the database file.
+      paramSQLite.connectionSQLite = paramSQLite.baseSQLite;
+      paramSQLite.connectionSQLiteNew = paramSQLite.baseSQLite;
       return paramSQLite.baseSQLite;
     }
 
@@ -58,8 +57,8 @@ namespace Quatevia.Pmsi.Lamda.Donnees
     [MethodImpl(MethodImplOptions.NoInlining)] static paramSQLite()
     {
       paramSQLite.baseSQLite = paramSQLite.RepTravail + "visu.s3db";
-      paramSQLite.connectionSQLite = paramSQLite.baseSQLite + "\" & GetKeyString(\"PasswordBase\"));";
-      paramSQLite.connectionSQLiteNew = paramSQLite.baseSQLite + "\" & (\"PasswordBase\"));";
+      paramSQLite.connectionSQLite = paramSQLite.baseSQLite;
+      paramSQLite.connectionSQLiteNew = paramSQLite.baseSQLite;
     }
 
     public class Tables
