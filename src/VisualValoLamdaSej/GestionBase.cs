@@ -330,7 +330,7 @@ namespace VisualValoLamdaSej
                 l_sqlCommand.ExecuteNonQuery();
 
                 //Il ne doit pas y avoir 2 nums reg identique ds un même fichier VALO mais l'Etab peut ETRE émetteur de 2 fichiers valo distincts
-                File.Copy(cheminFichierAImporter, cheminFichierAImporter + ".origin");
+                File.Copy(cheminFichierAImporter, cheminFichierAImporter + ".origin", true);
 
                 using (SQLiteTransaction transaction = l_sqlConnection.BeginTransaction())
                 {
@@ -616,11 +616,12 @@ namespace VisualValoLamdaSej
                 l_sqlCommand = l_sqlConnection.CreateCommand();
 
                 // Deletes the rows whose reference contains "RSSU" at a fixed position. That
-                // position is character 19 when REFERENCE is 22 long and character 18 otherwise.
+                // position is character 19 when REFERENCE is 22 long and character 18 otherwise;
+                // each row is tested on its own reference, found again by its rowid.
                 l_sqlCommand.CommandText = "DELETE FROM TRAnomalieVisual WHERE (SELECT SUBSTR(REFERENCE,bTrim,4) FROM " + 
-                                           "(SELECT CASE WHEN LENGTH(REFERENCE) = 22 THEN 19 ELSE 18 END AS bTrim , REFERENCE  " +
+                                           "(SELECT CASE WHEN LENGTH(REFERENCE) = 22 THEN 19 ELSE 18 END AS bTrim , REFERENCE, rowid AS LIGNE  " +
                                            "FROM TRAnomalieVisual WHERE REFERENCE IS NOT NULL ) " + 
-                                           ") = 'RSSU'";
+                                           "WHERE LIGNE = TRAnomalieVisual.rowid) = 'RSSU'";
 
                 l_sqlCommand.ExecuteNonQuery();
 

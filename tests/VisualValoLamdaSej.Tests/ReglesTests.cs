@@ -66,7 +66,10 @@ namespace VisualValoLamdaSej.Tests
         public void Import_VALO_ReporteLesNumRegNulsDansRSSSupprSansLesValoriser()
         {
             string nul = Outils.LigneValo(2, "0", "+9", "X1Y2Z3-77;1");
-            GestionBase.Import_VALO(Fichier("valo.txt", "ENTETE", Outils.LigneValo(1, "1000000001", "+12*", "A"), nul, Outils.LigneValo(3, "1000000003", "-5", "C")), "VALO");
+            string valo = Fichier("valo.txt", "ENTETE", Outils.LigneValo(1, "1000000001", "+12*", "A"), nul, Outils.LigneValo(3, "1000000003", "-5", "C"));
+            GestionBase.Import_VALO(valo, "VALO");
+            // Un second import du même fichier donne les mêmes lignes.
+            GestionBase.Import_VALO(valo, "VALO");
             Assert.Equal(new[] { "1|1000000001|12", "2|8000000001|0", "3|1000000003|5" }, Lignes("SELECT IRGNIP, NUM_REG, EPMSIP FROM VALO ORDER BY IRGNIP"));
             Assert.Equal(new[] { nul }, File.ReadAllLines(Moteur.FicRSSSuppr));
         }
@@ -82,6 +85,17 @@ namespace VisualValoLamdaSej.Tests
             Assert.Equal(new[] { "1|RSS00001|NIP1                |01/02/2014|05/02/2014|060" }, Lignes("SELECT IRGNIP, REFERENCE, NIP, DATEENTREE, DATESORTIE, STA FROM TRAnomalieVisual"));
             GestionBase.CREATE_EPMSI_PMSI("TRAnomalieVisual");
             Assert.Equal(new[] { "1|060", "2|070" }, Lignes("SELECT IRGNIP, STA FROM TRAnomalieVisual ORDER BY IRGNIP"));
+        }
+
+        [Fact]
+        public void CreateResultFile_NeRetireQueLesSejoursDontLaReferenceEstUnRSSU()
+        {
+            Lignes("INSERT INTO TRAnomalieVisual (IRGNIP, REFERENCE, NIP, DATEENTREE, DATESORTIE, STA) VALUES " +
+                   "(1, 'RSS00001', 'NIP1', '01/02/2014', '05/02/2014', '060'), (2, 'REFERENCE000000000RSSU', 'NIP2', '03/02/2014', '04/02/2014', '060')");
+            File.WriteAllText(Moteur.FicRSSSuppr, "");
+            string resultat = Path.Combine(m_Dossier, "EPMS.XML");
+            GestionBase.CreateResultFile("130786049", Fichier("valo.txt", "ENTETE", Outils.LigneValo(1, "11", "1", "A;1"), Outils.LigneValo(2, "12", "2", "B;2")), resultat);
+            Assert.Equal(new[] { "FINESS;IRGNIP;NUM_FINESS;NUM_ADM;NUM_REG;CODE;DATE;CODE_ERR;CODE_STA", "130786049;1;NIP1;01/02/2014;05/02/2014;A01" }, File.ReadAllLines(resultat));
         }
 
         [Fact]
