@@ -169,44 +169,47 @@ namespace VisualValoLamdaSej
                 this.Cursor = Cursors.Default;
                 DateTime dbFin = DateTime.Now;
 
-                // The log goes into the result folder; if that field is empty the path becomes
-                // relative to the current drive root.
-                using (StreamWriter summaryLogFile = new StreamWriter(this.OutputFolderResult.Text + @"\treatmentResults.txt", false, Encoding.Default))
+                // The log goes into the result folder, and is written only when that folder
+                // exists; the message already shown is then the only report of the run.
+                if (Directory.Exists(this.OutputFolderResult.Text))
                 {
-                    const string HYPHENS = "================================================================================";
-                    TimeSpan t = dbFin.Subtract(dbDebut);
-                    summaryLogFile.WriteLine(HYPHENS);
-                    summaryLogFile.WriteLine("{0} Version {1}"
-                        , Application.ProductName
-                        , Application.ProductVersion
-                        );
-                    summaryLogFile.WriteLine("Numéro FINESS établissement de soins: {0}"
-                        , this.numFINESStextBox.Text
-                        );
-                    summaryLogFile.WriteLine("Période: {0}"
-                        , this.periodeListBox.Text
-                        );
-                    summaryLogFile.WriteLine("Début du traitement : {0} à {1}"
-                        , dbDebut.ToShortDateString()
-                        , dbDebut.ToShortTimeString()
-                        );
-                    // Only the hours, minutes and seconds parts of the duration are written; whole
-                    // days are not shown.
-                    summaryLogFile.WriteLine("Temps de traitement : {0} heures {1} minutes {2} secondes"
-                        , t.Hours, t.Minutes, t.Seconds
-                        );
-                    summaryLogFile.WriteLine("Résultat du traitement : {0}"
-                        , treatOK ?
-                        "Succès."
-                        : "Echec."
-                        );
-                    if (treatOK)
+                    using (StreamWriter summaryLogFile = new StreamWriter(this.OutputFolderResult.Text + @"\treatmentResults.txt", false, Encoding.Default))
                     {
-                        summaryLogFile.WriteLine("Copie du résultat du traitement dans \"{0}\""
-                            , this.OutputFolderResult.Text
-                        );
+                        const string HYPHENS = "================================================================================";
+                        TimeSpan t = dbFin.Subtract(dbDebut);
+                        summaryLogFile.WriteLine(HYPHENS);
+                        summaryLogFile.WriteLine("{0} Version {1}"
+                            , Application.ProductName
+                            , Application.ProductVersion
+                            );
+                        summaryLogFile.WriteLine("Numéro FINESS établissement de soins: {0}"
+                            , this.numFINESStextBox.Text
+                            );
+                        summaryLogFile.WriteLine("Période: {0}"
+                            , this.periodeListBox.Text
+                            );
+                        summaryLogFile.WriteLine("Début du traitement : {0} à {1}"
+                            , dbDebut.ToShortDateString()
+                            , dbDebut.ToShortTimeString()
+                            );
+                        // Only the hours, minutes and seconds parts of the duration are written; whole
+                        // days are not shown.
+                        summaryLogFile.WriteLine("Temps de traitement : {0} heures {1} minutes {2} secondes"
+                            , t.Hours, t.Minutes, t.Seconds
+                            );
+                        summaryLogFile.WriteLine("Résultat du traitement : {0}"
+                            , treatOK ?
+                            "Succès."
+                            : "Echec."
+                            );
+                        if (treatOK)
+                        {
+                            summaryLogFile.WriteLine("Copie du résultat du traitement dans \"{0}\""
+                                , this.OutputFolderResult.Text
+                            );
+                        }
+                        summaryLogFile.WriteLine(HYPHENS);
                     }
-                    summaryLogFile.WriteLine(HYPHENS);
                 }
 
                 if (File.Exists(this.OutputFolderResult.Text + @"\treatmentResults.txt"))
@@ -706,9 +709,10 @@ namespace VisualValoLamdaSej
                 //suppression des tables
                 GestionBase.CleanUpDB();
 
-                // The extraction folder is removed first, then the whole work folder with
-                // everything left in it.
-                Directory.Delete(strRepTravail + @"B567_FichierEPMSIresultat", true);
+                // The extraction folder, when the run got as far as the unzip, is removed first,
+                // then the whole work folder with everything left in it.
+                if (Directory.Exists(strRepTravail + @"B567_FichierEPMSIresultat"))
+                    Directory.Delete(strRepTravail + @"B567_FichierEPMSIresultat", true);
                 Directory.Delete(strRepTravail, true);
             }
             catch

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -66,6 +67,19 @@ namespace VisualValoLamdaSej.Tests
                 etab + ";3;NIP0000003          ;10/02/2014;20/02/2014;V30C",
                 saisi + ";0X0Y0Z0-77;1" }, File.ReadAllLines(Path.Combine(resultat, "EPMS_" + etab + "_2014_3.XML")));
             Assert.False(Directory.Exists(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\Quatevia\VisualValoLamdaSej"));
+        }
+
+        /// <summary>Sans archive validée, c'est l'erreur de l'import qui est rapportée, et le dossier de travail est supprimé.</summary>
+        [Fact]
+        public void Traitement_SansArchiveValidee_RapporteLErreurDeLImport()
+        {
+            string travail = Outils.NouveauDossier() + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(travail + "temp");
+            TargetInvocationException erreur = Assert.Throws<TargetInvocationException>(() =>
+                typeof(frmVisualValoLamdaSej).GetMethod("TreatmentExecute", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] {
+                    "111111111", "2014", "3", Outils.NouveauDossier(), travail, travail + "temp" + Path.DirectorySeparatorChar, Outils.NouveauDossier() }));
+            Assert.Equal("Problème dans l'Hydratation du Chargeur", erreur.InnerException.Message);
+            Assert.False(Directory.Exists(travail));
         }
     }
 }
