@@ -160,7 +160,10 @@ namespace Quatevia.Lets.Metier
       catch
       {
         // Every failure reaches this message, including a bad line or an unknown fin, even though
-        // the text says the file is not installed.
+        // the text says the file is not installed. As the message says, the run goes on without
+        // the map: fin itself is used.
+        Moteur.NoFinessPMSI = fin;
+        Moteur.IPE = fin;
         MessageBox.Show("Le fichier " + Moteur.FicFINESS + " n'est pas installé" + 
           "\r\nL'application va poursuivre le codage, sans contrôle d'FinessPmsi" + 
           "\r\nContactez votre administrateur  !", "ValidSejour", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
