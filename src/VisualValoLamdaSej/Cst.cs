@@ -1,5 +1,3 @@
-using System.Runtime.CompilerServices;
-
 namespace VisualValoLamdaSej
 {
   /// <summary>
@@ -10,7 +8,7 @@ namespace VisualValoLamdaSej
 		public const string anneeLamda = "2017";
 		public const string periodeLamda = "12";
 
-    [MethodImpl(MethodImplOptions.NoInlining)] public Cst()
+    public Cst()
     {
     }
   }

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.IO;
-using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 
 namespace Quatevia.Lets.Metier
@@ -19,11 +18,11 @@ namespace Quatevia.Lets.Metier
 
     public static string Chaine
     {
-      [MethodImpl(MethodImplOptions.NoInlining)] get
+      get
       {
         return chaine;
       }
-      [MethodImpl(MethodImplOptions.NoInlining)] set
+      set
       {
         chaine = value;
       }
@@ -31,11 +30,11 @@ namespace Quatevia.Lets.Metier
 
     public static bool boolPbFINESS
     {
-      [MethodImpl(MethodImplOptions.NoInlining)] get
+      get
       {
         return pbFiness;
       }
-      [MethodImpl(MethodImplOptions.NoInlining)] set
+      set
       {
         pbFiness = value;
       }
@@ -43,11 +42,11 @@ namespace Quatevia.Lets.Metier
 
     public static bool Mode
     {
-      [MethodImpl(MethodImplOptions.NoInlining)] get
+      get
       {
         return mode;
       }
-      [MethodImpl(MethodImplOptions.NoInlining)] set
+      set
       {
         mode = value;
       }
@@ -55,11 +54,11 @@ namespace Quatevia.Lets.Metier
 
     public static string IPE
     {
-      [MethodImpl(MethodImplOptions.NoInlining)] get
+      get
       {
         return ipe;
       }
-      [MethodImpl(MethodImplOptions.NoInlining)] set
+      set
       {
         ipe = value;
       }
@@ -67,11 +66,11 @@ namespace Quatevia.Lets.Metier
 
     public static string NoFinessPMSI
     {
-      [MethodImpl(MethodImplOptions.NoInlining)] get
+      get
       {
         return noFinessPmsi;
       }
-      [MethodImpl(MethodImplOptions.NoInlining)] set
+      set
       {
         noFinessPmsi = value;
       }
@@ -79,11 +78,11 @@ namespace Quatevia.Lets.Metier
 
     public static string FicFINESS
     {
-      [MethodImpl(MethodImplOptions.NoInlining)] get
+      get
       {
         return ficFiness;
       }
-      [MethodImpl(MethodImplOptions.NoInlining)] set
+      set
       {
         ficFiness = value;
       }
@@ -91,11 +90,11 @@ namespace Quatevia.Lets.Metier
 
     public static string FicRSSSuppr
     {
-      [MethodImpl(MethodImplOptions.NoInlining)] get
+      get
       {
         return ficRssSuppr;
       }
-      [MethodImpl(MethodImplOptions.NoInlining)] set
+      set
       {
         ficRssSuppr = value;
       }
@@ -103,11 +102,11 @@ namespace Quatevia.Lets.Metier
 
     public static string FicChaine
     {
-      [MethodImpl(MethodImplOptions.NoInlining)] get
+      get
       {
         return ficChaine;
       }
-      [MethodImpl(MethodImplOptions.NoInlining)] set
+      set
       {
         ficChaine = value;
       }
@@ -115,11 +114,11 @@ namespace Quatevia.Lets.Metier
 
     public static Hashtable FinessPMSI
     {
-      [MethodImpl(MethodImplOptions.NoInlining)] get
+      get
       {
         return finessPmsi;
       }
-      [MethodImpl(MethodImplOptions.NoInlining)] set
+      set
       {
         finessPmsi = value;
       }
@@ -129,7 +128,7 @@ namespace Quatevia.Lets.Metier
     /// Loads the facility map from FicFINESS and sets NoFinessPMSI and IPE for fin; if the file is
     /// missing it does nothing and shows no message.
     /// </summary>
-    [MethodImpl(MethodImplOptions.NoInlining)] public static void CalculeFiness(string fin)
+    public static void CalculeFiness(string fin)
     {
       try
       {
@@ -170,7 +169,7 @@ namespace Quatevia.Lets.Metier
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)] public Moteur()
+    public Moteur()
     {
     }
   }

@@ -1,5 +1,3 @@
-using System.Runtime.CompilerServices;
-
 namespace Quatevia.Pmsi.Lamda.Donnees
 {
   /// <summary>
@@ -21,17 +19,17 @@ namespace Quatevia.Pmsi.Lamda.Donnees
 
     public static string RepTravail
     {
-      [MethodImpl(MethodImplOptions.NoInlining)] get
+      get
       {
         return repTravail;
       }
-      [MethodImpl(MethodImplOptions.NoInlining)] set
+      set
       {
         paramSQLite.repTravail = value;
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)] public paramSQLite()
+    public paramSQLite()
     {
     }
 
@@ -39,7 +37,7 @@ namespace Quatevia.Pmsi.Lamda.Donnees
     /// Call this after RepTravail is set: the static constructor ran while RepTravail was still
     /// null, so baseSQLite then holds only the file name.
     /// </summary>
-    [MethodImpl(MethodImplOptions.NoInlining)] public static string RecalculeCheminBase()
+    public static string RecalculeCheminBase()
     {
       // RepTravail is joined to the file name as is, so it must end with a separator; "C:\\data\\"
       // gives "C:\\data\\visu.s3db".
@@ -54,7 +52,7 @@ namespace Quatevia.Pmsi.Lamda.Donnees
     /// Runs before any static member is used, normally before RepTravail has a value, so the
     /// strings start out relative to the current folder.
     /// </summary>
-    [MethodImpl(MethodImplOptions.NoInlining)] static paramSQLite()
+    static paramSQLite()
     {
       paramSQLite.baseSQLite = paramSQLite.RepTravail + "visu.s3db";
       paramSQLite.connectionSQLite = paramSQLite.baseSQLite;
@@ -82,7 +80,7 @@ namespace Quatevia.Pmsi.Lamda.Donnees
       public const string NoEntreeNoLigneMontantsNouveaux = "NoEntreeNoLigneMontantsNouveaux";
       public const string NoEntreeNoLigneMontantsModifies = "NoEntreeNoLigneMontantsModifies";
 
-      [MethodImpl(MethodImplOptions.NoInlining)] public Tables()
+      public Tables()
       {
       }
     }
@@ -98,7 +96,7 @@ namespace Quatevia.Pmsi.Lamda.Donnees
       public const int noSeqPmsi = 10;
       public const int longueurHospPmsi = 40;
 
-      [MethodImpl(MethodImplOptions.NoInlining)] public Champs()
+      public Champs()
       {
       }
     }
