@@ -715,12 +715,12 @@ namespace VisualValoLamdaSej
                         }
                         finally
                         {
-                            if (sw != null) ((IDisposable)sw).Dispose();
+                            if (sw != null) sw.Dispose();
                         }
                     }
                     finally
                     {
-                        if (sr != null) ((IDisposable)sr).Dispose();
+                        if (sr != null) sr.Dispose();
                     }
                 }
             }

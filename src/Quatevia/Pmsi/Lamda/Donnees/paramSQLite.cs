@@ -41,7 +41,7 @@ namespace Quatevia.Pmsi.Lamda.Donnees
     {
       // RepTravail is joined to the file name as is, so it must end with a separator; "C:\\data\\"
       // gives "C:\\data\\visu.s3db".
-      paramSQLite.baseSQLite = paramSQLite.RepTravail + "" + "visu.s3db";
+      paramSQLite.baseSQLite = paramSQLite.RepTravail + paramSQLite.repBaseSQLite + paramSQLite.nomBaseSQLite;
       // Both connection strings name the database file.
       paramSQLite.connectionSQLite = paramSQLite.baseSQLite;
       paramSQLite.connectionSQLiteNew = paramSQLite.baseSQLite;
@@ -54,7 +54,7 @@ namespace Quatevia.Pmsi.Lamda.Donnees
     /// </summary>
     static paramSQLite()
     {
-      paramSQLite.baseSQLite = paramSQLite.RepTravail + "visu.s3db";
+      paramSQLite.baseSQLite = paramSQLite.RepTravail + paramSQLite.nomBaseSQLite;
       paramSQLite.connectionSQLite = paramSQLite.baseSQLite;
       paramSQLite.connectionSQLiteNew = paramSQLite.baseSQLite;
     }
