@@ -136,18 +136,18 @@ namespace Quatevia.Lets.Metier
         {
           // The map is rebuilt on each call, so older entries are dropped.
           Moteur.FinessPMSI = new Hashtable();
-          string contents;
+          string ligne;
           using (StreamReader streamReader = new StreamReader(Moteur.FicFINESS, System.Text.Encoding.Default))
           {
-            while ((contents = streamReader.ReadLine()) != null)
+            while ((ligne = streamReader.ReadLine()) != null)
             {
               // Each line needs at least 19 characters: a 9-character key at 0 and a 9-character
               // value at 10, with character 9 skipped. A shorter line throws and ends the load.
-              string key = contents.Substring(0, 9);
-              string str2 = contents.Substring(10, 9);
+              string key = ligne.Substring(0, 9);
+              string valeur = ligne.Substring(10, 9);
               // On a duplicate key the first line wins.
               if (!Moteur.FinessPMSI.ContainsKey(key))
-                Moteur.FinessPMSI.Add(key, str2);
+                Moteur.FinessPMSI.Add(key, valeur);
             }
           }
           Moteur.NoFinessPMSI = fin;
