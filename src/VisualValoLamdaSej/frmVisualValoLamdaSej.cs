@@ -35,7 +35,7 @@ namespace VisualValoLamdaSej
 
         #region EventHandlers
 
-        private void frmCSV2DBF_Load(object sender, System.EventArgs e)
+        private void frmVisualValoLamdaSej_Load(object sender, System.EventArgs e)
         {
             // The title uses the assembly version, while the summary log uses the product version.
             this.Text = RenvoiTitreFenetre();
@@ -229,7 +229,7 @@ namespace VisualValoLamdaSej
         }
 
 
-        private void cmdFichierEntree_Click(object sender, System.EventArgs e)
+        private void cmdFichierResultat_Click(object sender, System.EventArgs e)
         {
 
             if (folderBrowserDialogEntree.ShowDialog(this) == DialogResult.OK)
@@ -727,7 +727,7 @@ namespace VisualValoLamdaSej
         /// The result folder is opened in the shell; an empty field only shows guidance and starts
         /// nothing.
         /// </summary>
-        private void Go2_Click(object sender, EventArgs e)
+        private void cmdAfficherRepertoireSortie_Click(object sender, EventArgs e)
         {
             try
             {
@@ -825,7 +825,7 @@ namespace VisualValoLamdaSej
             this.lStatus = new System.Windows.Forms.Label();
             this.Label3 = new System.Windows.Forms.Label();
             this.checkMode = new System.Windows.Forms.CheckBox();
-            this.Go2 = new System.Windows.Forms.Button();
+            this.cmdAfficherRepertoireSortie = new System.Windows.Forms.Button();
             this.GroupBox3.SuspendLayout();
             this.groupBox2.SuspendLayout();
             this.menuPrincipal.SuspendLayout();
@@ -1036,7 +1036,7 @@ namespace VisualValoLamdaSej
             this.ResultDirectoryBrowseButton.Size = new System.Drawing.Size(29, 29);
             this.ResultDirectoryBrowseButton.TabIndex = 17;
             this.ResultDirectoryBrowseButton.UseVisualStyleBackColor = true;
-            this.ResultDirectoryBrowseButton.Click += new System.EventHandler(this.cmdFichierEntree_Click);
+            this.ResultDirectoryBrowseButton.Click += new System.EventHandler(this.cmdFichierResultat_Click);
             this.Label1.AutoSize = true;
             this.Label1.Location = new System.Drawing.Point(188, 119);
             this.Label1.Name = "Label1";
@@ -1070,19 +1070,19 @@ namespace VisualValoLamdaSej
             this.checkMode.UseVisualStyleBackColor = true;
             this.checkMode.Visible = false;
             this.checkMode.CheckedChanged += new System.EventHandler(this.checkMode_CheckedChanged);
-            this.Go2.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.Go2.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
-            this.Go2.Location = new System.Drawing.Point(335, 165);
-            this.Go2.Name = "Go2";
-            this.Go2.Size = new System.Drawing.Size(257, 23);
-            this.Go2.TabIndex = 20;
-            this.Go2.Text = "Afficher le répertoire de sortie du traitement";
-            this.Go2.UseVisualStyleBackColor = true;
-            this.Go2.Click += new System.EventHandler(this.Go2_Click);
+            this.cmdAfficherRepertoireSortie.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+            this.cmdAfficherRepertoireSortie.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.cmdAfficherRepertoireSortie.Location = new System.Drawing.Point(335, 165);
+            this.cmdAfficherRepertoireSortie.Name = "cmdAfficherRepertoireSortie";
+            this.cmdAfficherRepertoireSortie.Size = new System.Drawing.Size(257, 23);
+            this.cmdAfficherRepertoireSortie.TabIndex = 20;
+            this.cmdAfficherRepertoireSortie.Text = "Afficher le répertoire de sortie du traitement";
+            this.cmdAfficherRepertoireSortie.UseVisualStyleBackColor = true;
+            this.cmdAfficherRepertoireSortie.Click += new System.EventHandler(this.cmdAfficherRepertoireSortie_Click);
             this.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
             this.BackColor = System.Drawing.Color.AliceBlue;
             this.ClientSize = new System.Drawing.Size(645, 295);
-            this.Controls.Add(this.Go2);
+            this.Controls.Add(this.cmdAfficherRepertoireSortie);
             this.Controls.Add(this.checkMode);
             this.Controls.Add(this.Label3);
             this.Controls.Add(this.periodeListBox);
@@ -1103,7 +1103,7 @@ namespace VisualValoLamdaSej
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "VisualValoLamdSej";
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.frmVisualValoLamdaSej_FormClosing);
-            this.Load += new System.EventHandler(this.frmCSV2DBF_Load);
+            this.Load += new System.EventHandler(this.frmVisualValoLamdaSej_Load);
             this.GroupBox3.ResumeLayout(false);
             this.GroupBox3.PerformLayout();
             this.groupBox2.ResumeLayout(false);
@@ -1162,7 +1162,7 @@ namespace VisualValoLamdaSej
         private System.Windows.Forms.Button ResultDirectoryBrowseButton;
         private System.Windows.Forms.Label Label3;
         private System.Windows.Forms.CheckBox checkMode;
-        private System.Windows.Forms.Button Go2;
+        private System.Windows.Forms.Button cmdAfficherRepertoireSortie;
         #endregion
 
     }
