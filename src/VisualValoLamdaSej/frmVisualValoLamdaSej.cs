@@ -437,11 +437,6 @@ namespace VisualValoLamdaSej
         private static void ImportDonnees(string ipe, string strAnnee, string strMois
             , string strRepEntree, string strRepTravail)
         {
-            string periode = string.Format("{0}_{1}_{2}"
-                , ipe
-                , "2014"
-                , "12"
-            );
             try
             {
                 // The exporter reads from the input folder and writes its extracted files into the
@@ -453,14 +448,12 @@ namespace VisualValoLamdaSej
                 {
                     GestionBase.Import_TRA(
                         String.Format("{0}\\TRA_TRA_epmsi_tra_master.txt"
-                            , strRepTravail
-                            , periode)
+                            , strRepTravail)
                         , "TRA");
 
                     GestionBase.Import_STA(
                         String.Format("{0}\\STA_STA_staepmsi_sta_master.txt"
-                            , strRepTravail
-                            , periode)
+                            , strRepTravail)
                         , "STA");
                 }
                 else
